@@ -105,6 +105,7 @@ public class MainScript : MonoBehaviour
 
     public void AddMoustache(Vector3 v3)
     {
+        moustachePositions.Add(v3);
     }
 
     public void ResetLevel()
