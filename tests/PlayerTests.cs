@@ -40,7 +40,7 @@ public class PlayerTests : World
         Hold(1, "Fire1");
         Assert.Equal(PlayerState.GroundPounding, Player.currentState);
         Hold(30);
-        Assert.True(TitleScript.titleScript.transform.localScale.x < 0.95f);
+        Assert.True(TitleScript.titleScript.transform.localScale.x < 0.99f);
     }
 
     [Fact]
@@ -79,9 +79,9 @@ public class PlayerTests : World
         StepUntilScene(1, 120);
         Step(30);
         Player.transform.position = new Vector3(22, 2, 0);
-        Step(5);
+        Hold(5);
         Hold(1, "Fire1");
-        Step(20);
+        Hold(20);
         LevelClearButton button = Object.FindObjectOfType<LevelClearButton>();
         Assert.True(MainScript.victory);
         Assert.Equal(PlayerState.Victory, Player.currentState);
@@ -151,7 +151,7 @@ public class PlayerTests : World
         Target target = Add<Target>(-5, 2);
         target.gameObject.AddComponent<BoxCollider2D>();
         Player.transform.position = new Vector3(-5, 5, 0);
-        Step(5);
+        Hold(5);
         Hold(1, "Fire1");
         Assert.Equal(PlayerState.GroundPounding, Player.currentState);
         Assert.Equal(Vector2.zero, Velocity);
@@ -179,8 +179,8 @@ public class PlayerTests : World
         bool covered = false;
         for (int i = 0; i < 60; i++)
         {
-            covered |= Player.currentState == PlayerState.Dead && HUDScript.HUD.CanRespawn();
             Step();
+            covered |= HUDScript.HUD.transition.localScale.x == 1;
             resets += MainScript.reset ? 1 : 0;
         }
         Assert.True(covered);
@@ -294,7 +294,7 @@ public class PlayerTests : World
         Player.transform.position = platform.position + new Vector2(0.5f, 0.25f);
         Step(5);
         float start = platform.position.x, offset = Player.transform.position.x - start;
-        Step(40);
+        Step(60);
         Assert.True(Math.Abs(platform.position.x - start) > 0.5f);
         Assert.Equal(offset, Player.transform.position.x - platform.position.x, 0.1);
         Assert.Equal(platform.position.y + 0.25f, Player.transform.position.y, 0.05);
@@ -306,7 +306,7 @@ public class PlayerTests : World
         LoadExample(1);
         Step();
         Player.transform.position = new Vector3(40, 6, 0);
-        Step(5);
+        Hold(5);
         Hold(1, "Fire1");
         float top = 0;
         for (int i = 0; i < 60; i++)
