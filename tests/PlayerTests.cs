@@ -49,7 +49,7 @@ public class PlayerTests : World
         LoadExample(0);
         Step(30);
         Rigidbody2D button = Object.FindObjectOfType<LevelButtonScript>().GetComponent<Rigidbody2D>();
-        float start = button.position.y, lowest = start, highest = start, cover = 0;
+        float start = button.position.y, lowest = start, cover = 0;
         Hold(1, "Fire1");
         Step(10);
         Assert.Equal(PlayerState.Loading, Player.currentState);
@@ -58,12 +58,10 @@ public class PlayerTests : World
         for (int i = 0; i < 120 && SceneManager.GetActiveScene().buildIndex == 0; i++)
         {
             lowest = Math.Min(lowest, button.position.y);
-            highest = Math.Max(highest, button.position.y);
             cover = HUDScript.HUD.transition.localScale.x;
             Step();
         }
         Assert.True(lowest < start - 0.05f);
-        Assert.Equal(start, highest);
         Assert.Equal(1, cover);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.True(MainScript.main.levelTime < 0.05f);
@@ -199,6 +197,7 @@ public class PlayerTests : World
         Player.transform.position = new Vector3(10, 0, 0);
         Step(2);
         Assert.Equal(PlayerState.Victory, Player.currentState);
+        Assert.False(voice.isPlaying);
     }
 
     class Pickup : MonoBehaviour
@@ -250,6 +249,11 @@ public class PlayerTests : World
         Assert.False(chime.isPlaying);
         checkpoint.SetActive(false);
         Assert.False(anim.GetBool("Active"));
+        Assert.False(chime.isPlaying);
+        // Nor while its clock face is hidden.
+        checkpoint.clockFaceRend.gameObject.SetActive(false);
+        checkpoint.SetActive(true);
+        Assert.True(anim.GetBool("Active"));
         Assert.False(chime.isPlaying);
     }
 

@@ -98,6 +98,24 @@ public class ScriptTests : World
     }
 
     [Fact]
+    public void ALevelButtonSpringsBackWithoutRisingAboveItsStart()
+    {
+        Rigidbody2D rb = Add<Rigidbody2D>();
+        rb.gravityScale = 0;
+        rb.gameObject.AddComponent<LevelButtonScript>();
+        Step();
+        rb.position = new Vector2(0, -1);
+        float highest = -1;
+        for (int i = 0; i < 120; i++)
+        {
+            Step();
+            highest = Math.Max(highest, rb.position.y);
+        }
+        Assert.Equal(0, highest);
+        Assert.Equal(0, rb.position.y, 0.05);
+    }
+
+    [Fact]
     public void ARotatingBlockTurnsTheShortWayToItsNode()
     {
         Rigidbody2D rb = Add<Rigidbody2D>();

@@ -93,8 +93,6 @@ namespace UnityEngine
         {
             return Dot(axis, Cross(from, to)) < 0 ? -Angle(from, to) : Angle(from, to);
         }
-
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Quaternion
@@ -234,8 +232,6 @@ namespace UnityEngine
             };
             return new Color(channel(5), channel(3), channel(1));
         }
-
-        public override string ToString() => $"RGBA({r:0.00}, {g:0.00}, {b:0.00}, {a:0.00})";
     }
 
     public struct Plane

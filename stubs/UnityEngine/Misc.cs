@@ -24,7 +24,6 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public void SetTrigger(string name) => triggers.Add(name);
         public void ResetTrigger(string name) => triggers.Remove(name);
-        public bool GetTrigger(string name) => triggers.Contains(name);
 
         public void OnTrigger(string name, Action action)
         {
