@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Vector2 down => new Vector2(0, -1);
         public static Vector2 right => new Vector2(1, 0);
 
-        public float magnitude => MathF.Sqrt(x * x + y * y);
         public Vector2 normalized => ((Vector3)this).normalized;
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
