@@ -204,7 +204,7 @@ namespace UnityEngine
         {
             if (!Dynamic(rb)) return;
             rb.position += normal * depth;
-            float into = rb.velocity.x * normal.x + rb.velocity.y * normal.y;
+            float into = Vector3.Dot(rb.velocity, normal);
             if (into < 0)
                 rb.velocity -= normal * into;
         }
