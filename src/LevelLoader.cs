@@ -74,10 +74,10 @@ public class LevelLoader : MonoBehaviour
             while (!asyncLoad.isDone)
             {
                 yield return null;
-                level = -1;
-                MainScript.loading = false;
-                loadCo = null;
             }
+            level = -1;
+            MainScript.loading = false;
+            loadCo = null;
         }
 
     }

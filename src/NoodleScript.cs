@@ -39,9 +39,10 @@ public class NoodleScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The chain needs at least three joints, so both halves below have a nonzero divisor.
         if (startPoint == null || endPoint == null || handle == null) return;
         transform.position = startPoint.position;
+        // The chain needs at least three joints, so both halves below have a nonzero divisor.
+        if (joints.Count < 3) return;
         Vector3[] jointPos = new Vector3[joints.Count];
         // Example: 7 joints gives handleJoint 3.
         int handleJoint = Mathf.FloorToInt(joints.Count / 2);

@@ -53,10 +53,10 @@ public class PlayerTests : World
         Hold(1, "Fire1");
         Step(10);
         Assert.Equal(PlayerState.Loading, Player.currentState);
-        // A second request while the first is pending is ignored.
-        LevelLoader.loader.LoadLevel(0);
         for (int i = 0; i < 120 && SceneManager.GetActiveScene().buildIndex == 0; i++)
         {
+            // Later requests, while the first is pending or its scene loads, are ignored.
+            LevelLoader.loader.LoadLevel(0);
             lowest = Math.Min(lowest, button.position.y);
             cover = HUDScript.HUD.transition.localScale.x;
             Step();

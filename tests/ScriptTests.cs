@@ -422,5 +422,11 @@ public class ScriptTests : World
         Assert.Equal(6, joints[6].position.x, 0.01);
         Assert.True(joints[3].position.y > 1);
         Assert.True(joints[1].position.y < joints[2].position.y);
+
+        // Without its joints a noodle only follows its start point.
+        NoodleScript bare = Add<NoodleScript>();
+        bare.startPoint = bare.endPoint = bare.handle = noodle.handle;
+        Step();
+        Assert.Equal(noodle.handle.position, bare.transform.position);
     }
 }
