@@ -203,12 +203,12 @@ public class PlayerScript : MonoBehaviour
         // them.
         rb.angularVelocity = Vector3.SignedAngle(groundNormalEmpty.up, transform.up, -Vector3.forward) * 10;
 
-        if (transform.rotation.z < -45)
+        if (Vector3.SignedAngle(Vector3.up, transform.up, Vector3.forward) < -45)
         {
             transform.rotation = Quaternion.Euler(Vector3.forward * -45);
             print("fixed -45");
         }
-        else if (transform.rotation.z > 45)
+        else if (Vector3.SignedAngle(Vector3.up, transform.up, Vector3.forward) > 45)
         {
             transform.rotation = Quaternion.Euler(Vector3.forward * 45);
             print("fixed 45");

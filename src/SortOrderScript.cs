@@ -16,5 +16,6 @@ public class SortOrderScript : MonoBehaviour
     {
         // Reapplied each frame, in edit mode too, so inspector edits show.
         rend.sortingOrder = sortOrder;
+        rend.sortingLayerName = sortLayer;
     }
 }

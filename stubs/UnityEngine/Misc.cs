@@ -101,6 +101,7 @@ namespace UnityEngine
     {
         public Material sharedMaterial;
         public int sortingOrder;
+        public string sortingLayerName;
         bool ownMaterial;
 
         public Material material
