@@ -203,12 +203,13 @@ public class PlayerScript : MonoBehaviour
         // them.
         rb.angularVelocity = Vector3.SignedAngle(groundNormalEmpty.up, transform.up, -Vector3.forward) * 10;
 
-        if (Vector3.SignedAngle(Vector3.up, transform.up, Vector3.forward) < -45)
+        float tilt = Vector3.SignedAngle(Vector3.up, transform.up, Vector3.forward);
+        if (tilt < -45)
         {
             transform.rotation = Quaternion.Euler(Vector3.forward * -45);
             print("fixed -45");
         }
-        else if (Vector3.SignedAngle(Vector3.up, transform.up, Vector3.forward) > 45)
+        else if (tilt > 45)
         {
             transform.rotation = Quaternion.Euler(Vector3.forward * 45);
             print("fixed 45");
