@@ -25,7 +25,7 @@ public class MusicCycleScript : MonoBehaviour
     void Update()
     {
         // Example: 3.7 s at 0.5 s per beat is beat 7, and 7 % 8 keeps it 7.
-        int beatNum = Mathf.FloorToInt((float)musicSource.time / timePerBeat);
+        int beatNum = Mathf.FloorToInt(musicSource.time / timePerBeat);
         beatNum %= numNotes;
         cm.currentNode = beatNum;
     }

@@ -152,7 +152,7 @@ public class PlayerScript : MonoBehaviour
 
         // The ray starts 0.1 above the feet along the ground normal and reaches 0.15, so it only
         // sees ground within 0.05 below the player.
-        RaycastHit2D groundCollision = Physics2D.Raycast(rb.position + Tools.V3toV2(groundNormalEmpty.up) * 0.1f, -groundNormalEmpty.up, 0.15f, (int)noPlayerLayerMask);
+        RaycastHit2D groundCollision = Physics2D.Raycast(rb.position + Tools.V3toV2(groundNormalEmpty.up) * 0.1f, -groundNormalEmpty.up, 0.15f, noPlayerLayerMask);
         // A miss only decays grounded; contact callbacks are what set it positive again.
         if (groundCollision.transform == null)
             grounded = Mathf.MoveTowards(grounded, -1, Time.deltaTime);
@@ -319,7 +319,7 @@ public class PlayerScript : MonoBehaviour
         else
             transform.localScale = flipVector;
 
-        Vector2 targetVel = (Vector2)groundNormalEmpty.right * Input.GetAxisRaw("Horizontal") * maxSpeed;
+        Vector2 targetVel = groundNormalEmpty.right * Input.GetAxisRaw("Horizontal") * maxSpeed;
         // Removes velocity along the ground normal; vertical motion is carried separately in yV.
         rb.velocity = Tools.FlattenV2toPlane(rb.velocity, new Plane(groundNormalEmpty.up, Vector3.zero));
         if (!bouncing)
@@ -620,7 +620,7 @@ public class PlayerScript : MonoBehaviour
                                 groundNormalEmpty.up = c.normal;
                                 // On slopes this pushes along the slope in proportion to its tilt,
                                 // times 150, so pounding on an incline slides the player.
-                                rb.velocity = (Vector2)(groundNormalEmpty.right * groundNormalEmpty.up.x * 150);
+                                rb.velocity = groundNormalEmpty.right * groundNormalEmpty.up.x * 150;
                             }
                             if (c.collider.gameObject.GetComponent<Poundable>() != null)
                             {
@@ -668,7 +668,7 @@ public class PlayerScript : MonoBehaviour
         {
             bounceDir = groundNormalEmpty.up;
 
-            RaycastHit2D deadWeight = Physics2D.Raycast(Tools.V3toV2(transform.position) + Vector2.up * 0.5f, Vector2.down, 1f, (int)noPlayerLayerMask);
+            RaycastHit2D deadWeight = Physics2D.Raycast(Tools.V3toV2(transform.position) + Vector2.up * 0.5f, Vector2.down, 1f, noPlayerLayerMask);
             if (deadWeight.transform == null)
             {
                 int xSign = 0;

@@ -31,7 +31,7 @@ public class TrackingScript : MonoBehaviour
             }
             // Velocity is proportional to distance, so it slows as it nears the target; Lerp adds
             // inertia.
-            Vector2 targetVel = (Vector2)((target.position - transform.position) * speed);
+            Vector2 targetVel = (target.position - transform.position) * speed;
             rb.velocity = Vector2.Lerp(rb.velocity, targetVel, Time.deltaTime * acceleration);
         }
         else
