@@ -324,8 +324,7 @@ public class PlayerScript : MonoBehaviour
         rb.velocity = Tools.FlattenV2toPlane(rb.velocity, new Plane(groundNormalEmpty.up, Vector3.zero));
         if (!bouncing)
         {
-            float a = acceleration;
-            rb.velocity = Vector2.MoveTowards(rb.velocity, targetVel, Time.deltaTime * a);
+            rb.velocity = Vector2.MoveTowards(rb.velocity, targetVel, Time.deltaTime * acceleration);
         }
         else
         {

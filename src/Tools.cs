@@ -16,9 +16,7 @@ public class Tools
     {
         // The Vector2 widens to a Vector3 with z = 0 before projecting; the projected point is
         // narrowed back to x and y on return.
-        Vector3 v3 = v2;
-
-        return p.ClosestPointOnPlane(v3);
+        return p.ClosestPointOnPlane(v2);
     }
 
     public static Vector3 FlattenV3(Vector3 v3)
