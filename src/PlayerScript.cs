@@ -667,8 +667,8 @@ public class PlayerScript : MonoBehaviour
         {
             bounceDir = groundNormalEmpty.up;
 
-            RaycastHit2D deadWeight = Physics2D.Raycast(Tools.V3toV2(transform.position) + Vector2.up * 0.5f, Vector2.down, 1f, noPlayerLayerMask);
-            if (deadWeight.transform == null)
+            RaycastHit2D centreCollision = Physics2D.Raycast(Tools.V3toV2(transform.position) + Vector2.up * 0.5f, Vector2.down, 1f, noPlayerLayerMask);
+            if (centreCollision.transform == null)
             {
                 int xSign = 0;
                 if (avgColPos.x < rb.position.x)
